@@ -1,0 +1,5 @@
+namespace Hub.Common.Menu;
+
+public interface IMenuItemModel {
+    void OnSelect(string[] args);
+}
