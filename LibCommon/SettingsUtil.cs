@@ -17,8 +17,6 @@ public class SettingsUtil<T> where T : class, new()
     private readonly object _debounceLock = new();
     private CancellationTokenSource? _debounce;
     private FileSystemWatcher? _watcher;
-    private Func<T?, Task>? _onChanged;
-    private int _delay;
 
     public SettingsUtil(string settingsName)
     {
@@ -51,34 +49,32 @@ public class SettingsUtil<T> where T : class, new()
     /// </summary>
     public void Watch(Func<T?, Task> onChanged, int delay)
     {
-        _onChanged = onChanged;
-        _delay = delay;
         Directory.CreateDirectory(_folder);
         _watcher = new FileSystemWatcher(_folder, Path.GetFileName(_filePath));
         _watcher.Created += OnFileEvent;
         _watcher.Changed += OnFileEvent;
         _watcher.Renamed += OnFileEvent;
         _watcher.EnableRaisingEvents = true;
-    }
 
-    private async void OnFileEvent(object sender, FileSystemEventArgs e)
-    {
-        CancellationTokenSource debounce;
-        lock (_debounceLock)
+        async void OnFileEvent(object sender, FileSystemEventArgs e)
         {
-            _debounce?.Cancel();
-            debounce = _debounce = new CancellationTokenSource();
-        }
+            CancellationTokenSource debounce;
+            lock (_debounceLock)
+            {
+                _debounce?.Cancel();
+                debounce = _debounce = new CancellationTokenSource();
+            }
 
-        try
-        {
-            await Task.Delay(_delay, debounce.Token);
-        }
-        catch (TaskCanceledException)
-        {
-            return;
-        }
+            try
+            {
+                await Task.Delay(delay, debounce.Token);
+            }
+            catch (TaskCanceledException)
+            {
+                return;
+            }
 
-        await _onChanged!(await ReadSettingsAsync());
+            await onChanged(await ReadSettingsAsync());
+        }
     }
 }
