@@ -209,7 +209,7 @@ namespace NicInfo
                         subnetmasks.Add(addrInfo.IPv4Mask);
 
                         // get lease expire time
-                        leaseExpiration = (DateTime.UtcNow + TimeSpan.FromSeconds(addrInfo.AddressPreferredLifetime)).ToLocalTime();
+                        leaseExpiration = (DateTime.UtcNow + TimeSpan.FromSeconds(addrInfo.AddressValidLifetime)).ToLocalTime();
 
                         // get lease time
                         leaseObtained = (DateTime.UtcNow + TimeSpan.FromSeconds(addrInfo.AddressValidLifetime) - TimeSpan.FromSeconds(addrInfo.DhcpLeaseLifetime)).ToLocalTime();
@@ -255,7 +255,7 @@ namespace NicInfo
             }
 
             // check dynamic dns enabled
-            var tcpipRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\Tcpip\Parameters\Interfaces\" + networkInterface.Id);
+            using var tcpipRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\Tcpip\Parameters\Interfaces\" + networkInterface.Id);
 
             // check if we have a empty 'NameServer' entry
             // IMPORTANT: On XP the dynamic dns flag was stored in 'NameServer' with a comma

@@ -26,24 +26,31 @@ public partial class IPAddressControl : UserControl {
     public IPAddressControl() {
         this.InitializeComponent();
         this.Loaded += this.IPAddressControl_Loaded;
+        this.Unloaded += this.IPAddressControl_Unloaded;
     }
 
 
     private void IPAddressControl_Loaded(object sender, RoutedEventArgs e) {
         this.txtboxFirstPart.Focus();
 
-        // The listener is added on every Loaded, so loading the control again adds another
-        // listener.
+        // The listener is added on every Loaded and removed on Unloaded, so a control loaded
+        // again holds one listener.
         var textProperty = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(TextProperty, typeof(Control));
-        textProperty.AddValueChanged(this, (s, e1) => {
-            this.Text = this.GetValue(TextProperty) as string;
-        });
+        textProperty.AddValueChanged(this, this.TextProperty_ValueChanged);
 
         // Pulls in any value bound before load, because the text boxes only exist after
         // InitializeComponent.
         this.Text = this.GetValue(TextProperty) as string;
     }
 
+    private void IPAddressControl_Unloaded(object sender, RoutedEventArgs e) {
+        var textProperty = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(TextProperty, typeof(Control));
+        textProperty.RemoveValueChanged(this, this.TextProperty_ValueChanged);
+    }
+
+    private void TextProperty_ValueChanged(object? sender, EventArgs e) {
+        this.Text = this.GetValue(TextProperty) as string;
+    }
 
     public event TextChanged? TextChangedEvent;
 
@@ -115,9 +122,10 @@ public partial class IPAddressControl : UserControl {
         //Nel caso in cui la stringa sia piena allora formatto
         //il valore compreso tra 0 e 255
         if (!string.IsNullOrWhiteSpace(formattedValue)) {
-            // Stripped text has no minus sign, so only the upper clamp can apply. A long run of
-            // digits overflows Convert.ToInt32, and the caller's catch swallows that.
-            if (Convert.ToInt32(formattedValue) > 255) {
+            // Stripped text has no minus sign, so only the upper clamp can apply. More than three
+            // digits after leading zeros is over 255, and is clamped before Convert.ToInt32 could
+            // overflow.
+            if (formattedValue.TrimStart('0').Length > 3 || Convert.ToInt32(formattedValue) > 255) {
                 control.Text = "255";
             }
             else if (Convert.ToInt32(formattedValue) < 0) {

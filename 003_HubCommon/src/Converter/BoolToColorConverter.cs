@@ -13,11 +13,11 @@ public class BoolToColorConverter : IValueConverter {
     public bool DefaultValue { get; set; } = false;
 
     /// <summary>
-    /// Only a SolidColorBrush target is accepted; any other target type throws instead of returning
-    /// a brush.
+    /// Only a target that can hold a SolidColorBrush, such as Brush, is accepted; any other target
+    /// type throws instead of returning a brush.
     /// </summary>
     public object Convert(object value, Type targetType, object? parameter, System.Globalization.CultureInfo culture) {
-        if (targetType != typeof(SolidColorBrush))
+        if (!targetType.IsAssignableFrom(typeof(SolidColorBrush)))
             throw new InvalidOperationException("The target must be a SolidColorBrush");
 
         // A null or non-bool value falls back to DefaultValue before the "!" inversion is applied.
